@@ -35,14 +35,14 @@ namespace ProPlayerForVideo.Classes
         /// <summary>
         /// Grant Access Request
         /// </summary>
-        /// <param name="folder">Storage File</param>
+        /// <param name="file">Storage File</param>
         /// <returns>True/False</returns>
-        public bool GrantAccessRequest(StorageFile folder)
+        public bool GrantAccessRequest(StorageFile file)
         {
             try
             {
                 // Same as the folder overload: the token is dropped, and a failure returns false.
-                StorageApplicationPermissions.FutureAccessList.Add(folder);
+                StorageApplicationPermissions.FutureAccessList.Add(file);
                 return true;
             }
             catch
