@@ -63,15 +63,15 @@ namespace ProPlayerForVideo.Classes
             try
             {
                 StorageItemAccessList futureAccessList = StorageApplicationPermissions.FutureAccessList;
-                foreach (AccessListEntry cList in futureAccessList.Entries)
+                foreach (AccessListEntry entry in futureAccessList.Entries)
                 {
-                    string id = cList.Token;
+                    string id = entry.Token;
                     IStorageItem sfClass = await futureAccessList.GetItemAsync(id);
                     // Paths are compared with plain string equality, so case or separator
                     // differences count as a mismatch. Every entry with a matching path is
                     // removed, not just the first.
                     if (sfClass.Path == sf.Path)
-                        futureAccessList.Remove(cList.Token);
+                        futureAccessList.Remove(entry.Token);
                 }
             }
             catch
@@ -92,12 +92,12 @@ namespace ProPlayerForVideo.Classes
             try
             {
                 StorageItemAccessList futureAccessList = StorageApplicationPermissions.FutureAccessList;
-                foreach (AccessListEntry cList in futureAccessList.Entries)
+                foreach (AccessListEntry entry in futureAccessList.Entries)
                 {
-                    string id = cList.Token;
+                    string id = entry.Token;
                     IStorageItem sfClass = await futureAccessList.GetItemAsync(id);
                     if (sfClass.Path == Path)
-                        futureAccessList.Remove(cList.Token);
+                        futureAccessList.Remove(entry.Token);
                 }
             }
             catch
@@ -120,9 +120,9 @@ namespace ProPlayerForVideo.Classes
             StorageItemAccessList futureAccessList = StorageApplicationPermissions.FutureAccessList;
             // Unlike RemoveAccess, nothing is caught here, so one entry that cannot be resolved
             // makes the whole call fail. An empty list yields an empty result.
-            foreach (AccessListEntry cList in futureAccessList.Entries)
+            foreach (AccessListEntry entry in futureAccessList.Entries)
             {
-                string id = cList.Token;
+                string id = entry.Token;
                 IStorageItem sfClass = await futureAccessList.GetItemAsync(id);
                 Type sfType = sfClass.GetType();
                 // The exact runtime type must match, so items of any other type are skipped.
@@ -145,9 +145,9 @@ namespace ProPlayerForVideo.Classes
             // every Accesslist has its own permit ID
             //
             StorageItemAccessList futureAccessList = StorageApplicationPermissions.FutureAccessList;
-            foreach (AccessListEntry cList in futureAccessList.Entries)
+            foreach (AccessListEntry entry in futureAccessList.Entries)
             {
-                string id = cList.Token;
+                string id = entry.Token;
                 IStorageItem sfClass = await futureAccessList.GetItemAsync(id);
                 Type sfType = sfClass.GetType();
                 if (sfType == typeof(StorageFile))
@@ -169,9 +169,9 @@ namespace ProPlayerForVideo.Classes
             // every Accesslist has its own permit ID
             //
             StorageItemAccessList futureAccessList = StorageApplicationPermissions.FutureAccessList;
-            foreach (AccessListEntry cList in futureAccessList.Entries)
+            foreach (AccessListEntry entry in futureAccessList.Entries)
             {
-                string id = cList.Token;
+                string id = entry.Token;
                 // Every resolved entry is returned, in the order the list enumerates them.
                 IStorageItem sfClass = await futureAccessList.GetItemAsync(id);
                 final.Add(sfClass);
