@@ -54,7 +54,7 @@ namespace ProPlayerForVideo.Classes
         /// <summary>
         /// Remove grant access
         /// </summary>
-        /// <param name="sf">StorageFile or StorageFile</param>
+        /// <param name="sf">StorageFile or StorageFolder</param>
         /// <returns>Task</returns>
         public async Task RemoveAccess(IStorageItem sf)
         {
