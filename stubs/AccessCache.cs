@@ -49,12 +49,12 @@ namespace Windows.Storage.AccessCache
         /// <summary>
         /// Keeps the item under a new token and returns it; fails when the list is full.
         /// </summary>
-        public string Add(IStorageItem file)
+        public string Add(IStorageItem item)
         {
             if (Read().Count >= MaximumItemsAllowed)
                 throw new InvalidOperationException("The access list is full.");
             string token = Guid.NewGuid().ToString("N");
-            File.AppendAllText(ListPath(), token + "\t" + file.Path + "\n");
+            File.AppendAllText(ListPath(), token + "\t" + item.Path + "\n");
             return token;
         }
 
